@@ -1,0 +1,234 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+using msclr.interop;
+
+using DotNetNS;
+
+namespace DotNetFrameworkInvokerNS
+{
+    public class CDotNetObjectReal : MarshalByRefObject, IDisposable
+    {
+        private CProperty m_property;
+        private CArrayProperty m_arrayProperty;
+        private CMethod m_method;
+        private marshal_context m_marshalContext;
+
+        private string m_strErrorText;
+        private string m_strAssemblyPath;
+        private string m_strClassName;
+
+        private int m_bIsUseAppDomain;
+
+        public CDotNetObjectReal()
+        {
+            this.m_property = null;
+            this.m_arrayProperty = null;
+            this.m_method = null;
+            this.m_bIsUseAppDomain = 0;
+            this.m_marshalContext = new marshal_context();
+        }
+
+        private void ReleaseMembers()
+        {
+            CArrayProperty cArrayProperty = this.m_arrayProperty;
+            CProperty cProperty = this.m_property;
+            CMethod cMethod = this.m_method;
+
+            if (cMethod != null)
+            {
+                cMethod.Release();
+            }
+            if (cProperty != null)
+            {
+                cProperty.Release();
+            }
+            if (cArrayProperty != null)
+            {
+                cArrayProperty.Release();
+            }
+        }
+
+        public int GetIsUseAppDomain()
+        {
+            return this.m_bIsUseAppDomain;
+        }
+
+        public void SetIsUseAppDomain(int bIsUseAppDomain)
+        {
+            this.m_bIsUseAppDomain = bIsUseAppDomain;
+        }
+
+        public void SetDotNetClass(object objClass)
+        {
+            if (null != objClass)
+            {
+                this.m_property = new CProperty(objClass);
+                this.m_method = new CMethod(objClass);
+                this.m_arrayProperty = new CArrayProperty(objClass);
+            }
+        }
+
+        public unsafe int SetProperty(char* lpPropertyName, IPBValue* pValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CProperty cProperty = this.m_property;
+                if (null != cProperty)
+                {
+                    result = cProperty.SetProperty(lpPropertyName, pValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
+        public unsafe int GetProperty(char* lpPropertyName, IPBValue** ppReturnValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CProperty cProperty = this.m_property;
+                if (null != cProperty)
+                {
+                    result = cProperty.GetProperty(lpPropertyName, ppReturnValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
+        public unsafe int SetOneDimensionalArrayProperty(char* lpPropertyName, int nIndex, IPBValue* pValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CArrayProperty cArrayProperty = this.m_arrayProperty;
+                if (null != cArrayProperty)
+                {
+                    result = cArrayProperty.SetOneDimensionalArrayProperty(lpPropertyName, nIndex, pValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
+        public unsafe int GetOneDimensionalArrayProperty(char* lpPropertyName, int nIndex, IPBValue** ppReturnValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CArrayProperty cArrayProperty = this.m_arrayProperty;
+                if (null != cArrayProperty)
+                {
+                    result = cArrayProperty.GetOneDimensionalArrayProperty(lpPropertyName, nIndex, ppReturnValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
+        public unsafe int SetTwoDimensionalArrayProperty(char* lpPropertyName, int nFirstIndex, int nSecondIndex, IPBValue* pValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CArrayProperty cArrayProperty = this.m_arrayProperty;
+                if (null != cArrayProperty)
+                {
+                    result = cArrayProperty.SetTwoDimensionalArrayProperty(lpPropertyName, nFirstIndex, nSecondIndex, pValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
+        public unsafe int GetTwoDimensionalArrayProperty(char* lpPropertyName, int nFirstIndex, int nSecondIndex, IPBValue** ppReturnValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CArrayProperty cArrayProperty = this.m_arrayProperty;
+                if (null != cArrayProperty)
+                {
+                    result = cArrayProperty.GetTwoDimensionalArrayProperty(lpPropertyName, nFirstIndex, nSecondIndex, ppReturnValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
+        public void SetAssemblyPath(string strAssemblyPath)
+        {
+            this.m_strAssemblyPath = strAssemblyPath;
+        }
+
+        public void SetClassName(string strClassName)
+        {
+            this.m_strClassName = strClassName;
+        }
+
+        private void ClearErrorText()
+        {
+            this.m_strErrorText = "";
+        }
+
+        private void HandleErrorText(Exception exceptionText)
+        {
+            if (exceptionText.InnerException != null)
+            {
+                this.m_strErrorText = exceptionText.InnerException.Message;
+            }
+            else
+            {
+                this.m_strErrorText = exceptionText.Message;
+            }
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            if (bDisposing)
+            {
+                this.ReleaseMembers();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
