@@ -108,6 +108,50 @@ namespace DotNetFrameworkInvokerNS
             return (int)((EnumDotNetErrorCode)result);
         }
 
+        private unsafe int GetArrayProperty(char* pPropertyName, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] arrIndex, IPBValue** ppReturnValue)
+        {
+            if (this.m_clsClass == null)
+            {
+                return -5;
+            }
+            if (this.m_allProperties == null)
+            {
+                return -5;
+            }
+            string strPropertyName = new string(pPropertyName);
+            PropertyInfo propertyInfo = this.FindPropertyInfo(strPropertyName);
+            if (propertyInfo == null)
+            {
+                return -11;
+            }
+            MethodInfo getMethod = propertyInfo.GetGetMethod();
+            if (getMethod == null)
+            {
+                return -18;
+            }
+            if (!getMethod.IsPublic)
+            {
+                return -18;
+            }
+            object value = propertyInfo.GetValue(this.m_clsClass, null);
+            if (value == null)
+            {
+                return -12;
+            }
+            ICSValue csValue = this.GetArrayElement(value, arrIndex);
+
+            this.Release();
+            this.m_pPBValue = CCSValue.ToPBValue(csValue);
+            *ppReturnValue = this.m_pPBValue;
+            return 1;
+        }
+
+        public unsafe void Release()
+        {
+            IPBValue.Delete(this.m_pPBValue);
+            this.m_pPBValue = null;
+        }
+
         private bool SetArrayElement(object objArray, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] arrIndex, object objValue)
         {
             bool result = false;

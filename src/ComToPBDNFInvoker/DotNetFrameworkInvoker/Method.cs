@@ -26,6 +26,14 @@ namespace DotNetFrameworkInvokerNS
             m_pReturnValue = null;
 
         }
+        public unsafe void Release()
+        {
+            IPBValue.Delete(m_pReturnValue);
+            IPBArgumentList.Delete(m_pOutArgList);
+            m_pReturnValue = null;
+            m_pOutArgList = null;
+        }
+
         private unsafe int InvokeRealMethod(char* pMethodName, Object[] arrInParameters, 
                                 ref Object[] arrOutParameters, ref Object objReturnValue)
         {

@@ -80,6 +80,48 @@ namespace DotNetFrameworkInvokerNS
         }
 
 
+        public unsafe int GetProperty(char *lpPropertyName, IPBValue** ppReturnValue)
+        {
+            if (m_clsClass != null && m_allProperties != null)
+            {
+                string    strPropertyName = new string(lpPropertyName);
+                PropertyInfo infoProperty;
+                MethodInfo infoMethod;
+                ICSValue iValue;
+
+                infoProperty = FindPropertyInfo(strPropertyName);
+                if (infoProperty == null)
+                { 
+                    return -11;
+                }
+
+                infoMethod = infoProperty.GetGetMethod();
+                if (infoMethod == null || !infoMethod.IsPublic)
+                {
+                    return -18;                                        
+                }
+
+                iValue = new CCSValue();
+                iValue.SetValue(infoProperty.GetValue(m_clsClass, null));
+                if (iValue.IsNull() != 0)
+                {
+                    iValue.SetCSType(infoProperty.PropertyType);
+                }
+
+                Release();
+                m_pPBValue = CCSValue.ToPBValue(iValue);
+                *ppReturnValue = m_pPBValue;
+                return 1;
+            }
+            return -5;
+        }
+
+        public unsafe void Release()
+        {
+            IPBValue.Delete(m_pPBValue);
+            m_pPBValue = null;
+        }
+
         private PropertyInfo FindPropertyInfo(string sPropertyName)
         {
             int iLoop;
