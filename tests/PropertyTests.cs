@@ -101,6 +101,7 @@ namespace PBDotNetFrameworkInvoker.Tests
 
             Assert.Equal(-13, dotNetObject.SetProperty(Native.Name("Count"), Native.Value(DataTypeDef.DATATYPE_UNKNOWN, 1)));
             Assert.Equal(-13, dotNetObject.SetProperty(Native.Name("Count"), Native.Value(DataTypeDef.DATATYPE_STRING, "many")));
+            Assert.NotEqual("", new string(dotNetObject.GetErrorText()));
             Assert.Equal(-13, dotNetObject.GetOneDimensionalArrayProperty(Native.Name("Numbers"), 4, &pValue));
             Assert.Equal(0, sample.Count);
         }

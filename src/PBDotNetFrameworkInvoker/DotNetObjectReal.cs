@@ -110,6 +110,26 @@ namespace DotNetFrameworkInvokerNS
             return result;
         }
 
+        public unsafe int InvokeMethod(char* lpMethodName, IPBArgumentList* pInArgList, IPBArgumentList** ppOutArgList, IPBValue** ppReturnValue)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                CMethod cMethod = this.m_method;
+                if (null != cMethod)
+                {
+                    result = cMethod.InvokeMethod(lpMethodName, pInArgList, ppOutArgList, ppReturnValue);
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
         public unsafe int SetOneDimensionalArrayProperty(char* lpPropertyName, int nIndex, IPBValue* pValue)
         {
             int result = -5;
@@ -200,6 +220,13 @@ namespace DotNetFrameworkInvokerNS
             this.m_strClassName = strClassName;
         }
 
+        public unsafe char* GetErrorText()
+        {
+            char* pErrorText = null;
+            this.m_marshalContext._clean_up_list.AddLast(new NativeStringHandle(&pErrorText, this.m_strErrorText));
+            return pErrorText;
+        }
+
         private void ClearErrorText()
         {
             this.m_strErrorText = "";
@@ -222,6 +249,7 @@ namespace DotNetFrameworkInvokerNS
             if (bDisposing)
             {
                 this.ReleaseMembers();
+                this.m_marshalContext.Dispose();
             }
         }
 

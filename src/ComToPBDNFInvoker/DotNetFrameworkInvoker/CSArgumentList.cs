@@ -19,5 +19,19 @@ namespace DotNetFrameworkInvokerNS
             }
             return listArguments;
         }
+
+        public static unsafe IPBArgumentList* ToPBArgumentList(Object[] arrValues)
+        {
+            int iLoop;
+            ICSValue iValue;
+            IPBArgumentList* pArgList = IPBArgumentList.Create(arrValues.Length);
+            for (iLoop = 0; iLoop < arrValues.Length; iLoop++)
+            {
+                iValue = new CCSValue();
+                iValue.SetValue(arrValues[iLoop]);
+                pArgList->SetAt(iLoop, CCSValue.ToPBValue(iValue));
+            }
+            return pArgList;
+        }
     }
 }

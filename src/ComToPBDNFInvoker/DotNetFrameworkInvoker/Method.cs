@@ -26,6 +26,33 @@ namespace DotNetFrameworkInvokerNS
             m_pReturnValue = null;
 
         }
+        public unsafe int InvokeMethod(char* pMethodName, IPBArgumentList* pInArgList, 
+                                IPBArgumentList** ppOutArgList, IPBValue** ppReturnValue)
+        {
+            Object[] arrOutParameters = null;
+            Object objReturnValue = null;
+            ICSValue iReturnValue;
+            int iFuncReturn;
+
+            Release();
+            iFuncReturn = InvokeRealMethod(pMethodName, CCSArgumentList.FromPBArgumentList(pInArgList).ToArray(), 
+                                           ref arrOutParameters, ref objReturnValue);
+            if (iFuncReturn == 1)
+            {
+                iReturnValue = new CCSValue();
+                iReturnValue.SetValue(objReturnValue);
+                if (iReturnValue.IsNull() != 0)
+                {
+                    iReturnValue.SetCSType(m_CurrentInvokerMethod.ReturnType);
+                }
+                m_pReturnValue = CCSValue.ToPBValue(iReturnValue);
+                m_pOutArgList = CCSArgumentList.ToPBArgumentList(arrOutParameters);
+                *ppReturnValue = m_pReturnValue;
+                *ppOutArgList = m_pOutArgList;
+            }
+            return iFuncReturn;
+        }
+
         public unsafe void Release()
         {
             IPBValue.Delete(m_pReturnValue);
