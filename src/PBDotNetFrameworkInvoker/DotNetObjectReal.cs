@@ -70,6 +70,29 @@ namespace DotNetFrameworkInvokerNS
             }
         }
 
+        public unsafe int CreateObject(IPBArgumentList* pArgList)
+        {
+            int result = -5;
+            try
+            {
+                this.ClearErrorText();
+                Assembly assembly = Assembly.LoadFrom(this.m_strAssemblyPath);
+                Type typClass = assembly.GetType(this.m_strClassName, true, true);
+                object objClass = new CConstructorMethod(typClass).Invoke(pArgList);
+                if (null != objClass)
+                {
+                    this.SetDotNetClass(objClass);
+                    result = 1;
+                }
+            }
+            catch (Exception exceptionText)
+            {
+                this.HandleErrorText(exceptionText);
+                result = -13;
+            }
+            return result;
+        }
+
         public unsafe int SetProperty(char* lpPropertyName, IPBValue* pValue)
         {
             int result = -5;
