@@ -41,6 +41,12 @@ namespace PBDotNetFrameworkInvoker.Tests
             Assert.Equal(2u, csValue.GetArrayRows());
             Assert.Equal(3u, csValue.GetArrayCols());
             Assert.Equal(DotNetConst.RT_TRUE, csValue.IsTwoDimensionalArray());
+
+            decimal[,] arrDecimals = new decimal[2, 2];
+            IPBValue* pDecimals = RoundTrip(DataTypeDef.DATATYPE_DECIMAL, arrDecimals);
+
+            Assert.Equal(DataTypeDef.DATATYPE_DECIMAL, pDecimals->GetDataType());
+            Assert.Same(arrDecimals, pDecimals->GetValue());
         }
 
         [Fact]

@@ -1142,6 +1142,10 @@ namespace DotNetFrameworkInvokerNS
             m_bIsArray = DotNetConst.RT_TRUE;
 
             m_objValue = arrayValue;
+            if (m_objValue != null)
+            {
+                m_tCSType = m_objValue.GetType();
+            }
         }
 
         public override unsafe int GetDecimalTwoDimensionalArray(ref System.Decimal[,] arrayValue, uint* lRows, uint* lCols)
