@@ -8,7 +8,7 @@ using DotNetNS;
 
 namespace DotNetFrameworkInvokerNS
 {
-    public partial class CArrayProperty
+    public class CArrayProperty
     {
         private object m_clsClass;
         private PropertyInfo[] m_allProperties;
