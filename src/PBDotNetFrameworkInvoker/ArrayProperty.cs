@@ -105,7 +105,7 @@ namespace DotNetFrameworkInvokerNS
             {
                 result = 1;
             }
-            return (int)((EnumDotNetErrorCode)result);
+            return result;
         }
 
         private unsafe int GetArrayProperty(char* pPropertyName, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] arrIndex, IPBValue** ppReturnValue)
