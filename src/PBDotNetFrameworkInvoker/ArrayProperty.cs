@@ -1,8 +1,5 @@
 using System;
 using System.Reflection;
-using System.Runtime.InteropServices;
-
-using msclr.interop;
 
 using DotNetNS;
 
@@ -60,7 +57,7 @@ namespace DotNetFrameworkInvokerNS
             return GetArrayProperty(lpPropertyName, arrIndex, ppReturnValue);
         }
 
-        private unsafe int SetArrayProperty(char* pPropertyName, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] arrIndex, IPBValue* pValue)
+        private unsafe int SetArrayProperty(char* pPropertyName, int[] arrIndex, IPBValue* pValue)
         {
             if (this.m_clsClass == null)
             {
@@ -108,7 +105,7 @@ namespace DotNetFrameworkInvokerNS
             return result;
         }
 
-        private unsafe int GetArrayProperty(char* pPropertyName, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] arrIndex, IPBValue** ppReturnValue)
+        private unsafe int GetArrayProperty(char* pPropertyName, int[] arrIndex, IPBValue** ppReturnValue)
         {
             if (this.m_clsClass == null)
             {
@@ -152,13 +149,12 @@ namespace DotNetFrameworkInvokerNS
             this.m_pPBValue = null;
         }
 
-        private bool SetArrayElement(object objArray, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] arrIndex, object objValue)
+        private bool SetArrayElement(object objArray, int[] arrIndex, object objValue)
         {
             bool result = false;
-            int num = arrIndex.Length;
-            if (num != 1)
+            if (arrIndex.Length != 1)
             {
-                if (num == 2)
+                if (arrIndex.Length == 2)
                 {
                     result = this.SetTwoDimensionalArrayElement(objArray, arrIndex[0], arrIndex[1], objValue);
                 }
@@ -454,20 +450,19 @@ namespace DotNetFrameworkInvokerNS
             return result;
         }
 
-        private ICSValue GetArrayElement(object objArray, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I4)] int[] pIndex)
+        private ICSValue GetArrayElement(object objArray, int[] arrIndex)
         {
             ICSValue result = null;
-            int num = pIndex.Length;
-            if (num != 1)
+            if (arrIndex.Length != 1)
             {
-                if (num == 2)
+                if (arrIndex.Length == 2)
                 {
-                    result = this.GetTwoDimensionalArrayElement(objArray, pIndex[0], pIndex[1]);
+                    result = this.GetTwoDimensionalArrayElement(objArray, arrIndex[0], arrIndex[1]);
                 }
             }
             else
             {
-                result = this.GetOneDimensionalArrayElement(objArray, pIndex[0]);
+                result = this.GetOneDimensionalArrayElement(objArray, arrIndex[0]);
             }
             return result;
         }
@@ -479,151 +474,124 @@ namespace DotNetFrameworkInvokerNS
             cSValue = new CCSValue();
             if (type == typeof(Nullable<byte>[]))
             {
-                byte?[] array = (byte?[])objArray;
-                cSValue.SetValue(array[iIndex]);
+                cSValue.SetValue(((byte?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<char>[]))
             {
-                char?[] array2 = (char?[])objArray;
-                cSValue.SetValue(array2[iIndex]);
+                cSValue.SetValue(((char?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<short>[]))
             {
-                short?[] array3 = (short?[])objArray;
-                cSValue.SetValue(array3[iIndex]);
+                cSValue.SetValue(((short?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<ushort>[]))
             {
-                ushort?[] array4 = (ushort?[])objArray;
-                cSValue.SetValue(array4[iIndex]);
+                cSValue.SetValue(((ushort?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<int>[]))
             {
-                int?[] array5 = (int?[])objArray;
-                cSValue.SetValue(array5[iIndex]);
+                cSValue.SetValue(((int?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<uint>[]))
             {
-                uint?[] array6 = (uint?[])objArray;
-                cSValue.SetValue(array6[iIndex]);
+                cSValue.SetValue(((uint?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<long>[]))
             {
-                long?[] array7 = (long?[])objArray;
-                cSValue.SetValue(array7[iIndex]);
+                cSValue.SetValue(((long?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<ulong>[]))
             {
-                ulong?[] array8 = (ulong?[])objArray;
-                cSValue.SetValue(array8[iIndex]);
+                cSValue.SetValue(((ulong?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<float>[]))
             {
-                float?[] array9 = (float?[])objArray;
-                cSValue.SetValue(array9[iIndex]);
+                cSValue.SetValue(((float?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<double>[]))
             {
-                double?[] array10 = (double?[])objArray;
-                cSValue.SetValue(array10[iIndex]);
+                cSValue.SetValue(((double?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<decimal>[]))
             {
-                decimal?[] array11 = (decimal?[])objArray;
-                cSValue.SetValue(array11[iIndex]);
+                cSValue.SetValue(((decimal?[])objArray)[iIndex]);
             }
             else if (type == typeof(string[]))
             {
-                string[] array12 = (string[])objArray;
-                cSValue.SetValue(array12[iIndex]);
+                cSValue.SetValue(((string[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<bool>[]))
             {
-                bool?[] array13 = (bool?[])objArray;
-                cSValue.SetValue(array13[iIndex]);
+                cSValue.SetValue(((bool?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<DateTime>[]))
             {
-                DateTime?[] array14 = (DateTime?[])objArray;
-                cSValue.SetValue(array14[iIndex]);
+                cSValue.SetValue(((DateTime?[])objArray)[iIndex]);
             }
             else if (type == typeof(byte[]))
             {
-                byte[] array15 = (byte[])objArray;
-                cSValue.SetValue(array15[iIndex]);
+                cSValue.SetValue(((byte[])objArray)[iIndex]);
             }
             else if (type == typeof(char[]))
             {
-                char[] array16 = (char[])objArray;
-                cSValue.SetValue(array16[iIndex]);
+                cSValue.SetValue(((char[])objArray)[iIndex]);
             }
             else if (type == typeof(short[]))
             {
-                short[] array17 = (short[])objArray;
-                cSValue.SetValue(array17[iIndex]);
+                cSValue.SetValue(((short[])objArray)[iIndex]);
             }
             else if (type == typeof(ushort[]))
             {
-                ushort[] array18 = (ushort[])objArray;
-                cSValue.SetValue(array18[iIndex]);
+                cSValue.SetValue(((ushort[])objArray)[iIndex]);
             }
             else if (type == typeof(int[]))
             {
-                int[] array19 = (int[])objArray;
-                cSValue.SetValue(array19[iIndex]);
+                cSValue.SetValue(((int[])objArray)[iIndex]);
             }
             else if (type == typeof(uint[]))
             {
-                uint[] array20 = (uint[])objArray;
-                cSValue.SetValue(array20[iIndex]);
+                cSValue.SetValue(((uint[])objArray)[iIndex]);
             }
             else if (type == typeof(long[]))
             {
-                long[] array21 = (long[])objArray;
-                cSValue.SetValue(array21[iIndex]);
+                cSValue.SetValue(((long[])objArray)[iIndex]);
             }
             else if (type == typeof(ulong[]))
             {
-                ulong[] array22 = (ulong[])objArray;
-                cSValue.SetValue(array22[iIndex]);
+                cSValue.SetValue(((ulong[])objArray)[iIndex]);
             }
             else if (type == typeof(float[]))
             {
-                float[] array23 = (float[])objArray;
-                cSValue.SetValue(array23[iIndex]);
+                cSValue.SetValue(((float[])objArray)[iIndex]);
             }
             else if (type == typeof(double[]))
             {
-                double[] array24 = (double[])objArray;
-                cSValue.SetValue(array24[iIndex]);
+                cSValue.SetValue(((double[])objArray)[iIndex]);
             }
             else if (type == typeof(decimal[]))
             {
-                decimal[] array25 = (decimal[])objArray;
-                cSValue.SetValue(array25[iIndex]);
+                cSValue.SetValue(((decimal[])objArray)[iIndex]);
             }
             else if (type == typeof(bool[]))
             {
-                bool[] array26 = (bool[])objArray;
-                cSValue.SetValue(array26[iIndex]);
+                cSValue.SetValue(((bool[])objArray)[iIndex]);
             }
             else if (type == typeof(DateTime[]))
             {
-                DateTime[] array27 = (DateTime[])objArray;
-                cSValue.SetValue(array27[iIndex]);
+                cSValue.SetValue(((DateTime[])objArray)[iIndex]);
             }
             if (cSValue.IsNull() != 0)
             {
-                Type type2 = objArray.GetType();
-                if (type2.HasElementType)
+                Type typElement = objArray.GetType();
+                if (typElement.HasElementType)
                 {
                     do
                     {
-                        type2 = type2.GetElementType();
+                        typElement = typElement.GetElementType();
                     }
-                    while (type2.HasElementType);
+                    while (typElement.HasElementType);
                 }
-                cSValue.SetCSType(type2);
+                cSValue.SetCSType(typElement);
             }
             return cSValue;
         }
@@ -635,151 +603,124 @@ namespace DotNetFrameworkInvokerNS
             cSValue = new CCSValue();
             if (type == typeof(Nullable<byte>[,]))
             {
-                byte?[,] array = (byte?[,])objArray;
-                cSValue.SetValue(array[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((byte?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<char>[,]))
             {
-                char?[,] array2 = (char?[,])objArray;
-                cSValue.SetValue(array2[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((char?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<short>[,]))
             {
-                short?[,] array3 = (short?[,])objArray;
-                cSValue.SetValue(array3[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((short?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<ushort>[,]))
             {
-                ushort?[,] array4 = (ushort?[,])objArray;
-                cSValue.SetValue(array4[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((ushort?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<int>[,]))
             {
-                int?[,] array5 = (int?[,])objArray;
-                cSValue.SetValue(array5[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((int?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<uint>[,]))
             {
-                uint?[,] array6 = (uint?[,])objArray;
-                cSValue.SetValue(array6[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((uint?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<long>[,]))
             {
-                long?[,] array7 = (long?[,])objArray;
-                cSValue.SetValue(array7[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((long?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<ulong>[,]))
             {
-                ulong?[,] array8 = (ulong?[,])objArray;
-                cSValue.SetValue(array8[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((ulong?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<float>[,]))
             {
-                float?[,] array9 = (float?[,])objArray;
-                cSValue.SetValue(array9[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((float?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<double>[,]))
             {
-                double?[,] array10 = (double?[,])objArray;
-                cSValue.SetValue(array10[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((double?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<decimal>[,]))
             {
-                decimal?[,] array11 = (decimal?[,])objArray;
-                cSValue.SetValue(array11[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((decimal?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(string[,]))
             {
-                string[,] array12 = (string[,])objArray;
-                cSValue.SetValue(array12[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((string[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<bool>[,]))
             {
-                bool?[,] array13 = (bool?[,])objArray;
-                cSValue.SetValue(array13[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((bool?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<DateTime>[,]))
             {
-                DateTime?[,] array14 = (DateTime?[,])objArray;
-                cSValue.SetValue(array14[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((DateTime?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(byte[,]))
             {
-                byte[,] array15 = (byte[,])objArray;
-                cSValue.SetValue(array15[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((byte[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(char[,]))
             {
-                char[,] array16 = (char[,])objArray;
-                cSValue.SetValue(array16[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((char[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(short[,]))
             {
-                short[,] array17 = (short[,])objArray;
-                cSValue.SetValue(array17[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((short[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(ushort[,]))
             {
-                ushort[,] array18 = (ushort[,])objArray;
-                cSValue.SetValue(array18[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((ushort[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(int[,]))
             {
-                int[,] array19 = (int[,])objArray;
-                cSValue.SetValue(array19[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((int[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(uint[,]))
             {
-                uint[,] array20 = (uint[,])objArray;
-                cSValue.SetValue(array20[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((uint[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(long[,]))
             {
-                long[,] array21 = (long[,])objArray;
-                cSValue.SetValue(array21[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((long[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(ulong[,]))
             {
-                ulong[,] array22 = (ulong[,])objArray;
-                cSValue.SetValue(array22[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((ulong[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(float[,]))
             {
-                float[,] array23 = (float[,])objArray;
-                cSValue.SetValue(array23[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((float[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(double[,]))
             {
-                double[,] array24 = (double[,])objArray;
-                cSValue.SetValue(array24[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((double[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(decimal[,]))
             {
-                decimal[,] array25 = (decimal[,])objArray;
-                cSValue.SetValue(array25[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((decimal[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(bool[,]))
             {
-                bool[,] array26 = (bool[,])objArray;
-                cSValue.SetValue(array26[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((bool[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(DateTime[,]))
             {
-                DateTime[,] array27 = (DateTime[,])objArray;
-                cSValue.SetValue(array27[iFirstIndex, iSecondIndex]);
+                cSValue.SetValue(((DateTime[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             if (cSValue.IsNull() != 0)
             {
-                Type type2 = objArray.GetType();
-                if (type2.HasElementType)
+                Type typElement = objArray.GetType();
+                if (typElement.HasElementType)
                 {
                     do
                     {
-                        type2 = type2.GetElementType();
+                        typElement = typElement.GetElementType();
                     }
-                    while (type2.HasElementType);
+                    while (typElement.HasElementType);
                 }
-                cSValue.SetCSType(type2);
+                cSValue.SetCSType(typElement);
             }
             return cSValue;
         }
