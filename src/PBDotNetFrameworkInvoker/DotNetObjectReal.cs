@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Runtime.InteropServices;
 
 using msclr.interop;
 
@@ -32,21 +31,17 @@ namespace DotNetFrameworkInvokerNS
 
         private void ReleaseMembers()
         {
-            CArrayProperty cArrayProperty = this.m_arrayProperty;
-            CProperty cProperty = this.m_property;
-            CMethod cMethod = this.m_method;
-
-            if (cMethod != null)
+            if (this.m_method != null)
             {
-                cMethod.Release();
+                this.m_method.Release();
             }
-            if (cProperty != null)
+            if (this.m_property != null)
             {
-                cProperty.Release();
+                this.m_property.Release();
             }
-            if (cArrayProperty != null)
+            if (this.m_arrayProperty != null)
             {
-                cArrayProperty.Release();
+                this.m_arrayProperty.Release();
             }
         }
 
@@ -99,10 +94,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CProperty cProperty = this.m_property;
-                if (null != cProperty)
+                if (null != this.m_property)
                 {
-                    result = cProperty.SetProperty(lpPropertyName, pValue);
+                    result = this.m_property.SetProperty(lpPropertyName, pValue);
                 }
             }
             catch (Exception exceptionText)
@@ -119,10 +113,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CProperty cProperty = this.m_property;
-                if (null != cProperty)
+                if (null != this.m_property)
                 {
-                    result = cProperty.GetProperty(lpPropertyName, ppReturnValue);
+                    result = this.m_property.GetProperty(lpPropertyName, ppReturnValue);
                 }
             }
             catch (Exception exceptionText)
@@ -139,10 +132,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CMethod cMethod = this.m_method;
-                if (null != cMethod)
+                if (null != this.m_method)
                 {
-                    result = cMethod.InvokeMethod(lpMethodName, pInArgList, ppOutArgList, ppReturnValue);
+                    result = this.m_method.InvokeMethod(lpMethodName, pInArgList, ppOutArgList, ppReturnValue);
                 }
             }
             catch (Exception exceptionText)
@@ -159,10 +151,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CArrayProperty cArrayProperty = this.m_arrayProperty;
-                if (null != cArrayProperty)
+                if (null != this.m_arrayProperty)
                 {
-                    result = cArrayProperty.SetOneDimensionalArrayProperty(lpPropertyName, nIndex, pValue);
+                    result = this.m_arrayProperty.SetOneDimensionalArrayProperty(lpPropertyName, nIndex, pValue);
                 }
             }
             catch (Exception exceptionText)
@@ -179,10 +170,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CArrayProperty cArrayProperty = this.m_arrayProperty;
-                if (null != cArrayProperty)
+                if (null != this.m_arrayProperty)
                 {
-                    result = cArrayProperty.GetOneDimensionalArrayProperty(lpPropertyName, nIndex, ppReturnValue);
+                    result = this.m_arrayProperty.GetOneDimensionalArrayProperty(lpPropertyName, nIndex, ppReturnValue);
                 }
             }
             catch (Exception exceptionText)
@@ -199,10 +189,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CArrayProperty cArrayProperty = this.m_arrayProperty;
-                if (null != cArrayProperty)
+                if (null != this.m_arrayProperty)
                 {
-                    result = cArrayProperty.SetTwoDimensionalArrayProperty(lpPropertyName, nFirstIndex, nSecondIndex, pValue);
+                    result = this.m_arrayProperty.SetTwoDimensionalArrayProperty(lpPropertyName, nFirstIndex, nSecondIndex, pValue);
                 }
             }
             catch (Exception exceptionText)
@@ -219,10 +208,9 @@ namespace DotNetFrameworkInvokerNS
             try
             {
                 this.ClearErrorText();
-                CArrayProperty cArrayProperty = this.m_arrayProperty;
-                if (null != cArrayProperty)
+                if (null != this.m_arrayProperty)
                 {
-                    result = cArrayProperty.GetTwoDimensionalArrayProperty(lpPropertyName, nFirstIndex, nSecondIndex, ppReturnValue);
+                    result = this.m_arrayProperty.GetTwoDimensionalArrayProperty(lpPropertyName, nFirstIndex, nSecondIndex, ppReturnValue);
                 }
             }
             catch (Exception exceptionText)
@@ -267,7 +255,7 @@ namespace DotNetFrameworkInvokerNS
             }
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        protected virtual void Dispose(bool bDisposing)
         {
             if (bDisposing)
             {
