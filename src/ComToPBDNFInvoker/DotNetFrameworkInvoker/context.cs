@@ -65,12 +65,12 @@ namespace msclr.interop
 
         private unsafe void ReleaseOnDispose()
         {
-            Module1.DeleteArray(_ptr);
+            CPBValueHelper.DeleteArray(_ptr);
         }
 
         private unsafe void ReleaseOnFinalize()
         {
-            Module1.DeleteArray(_ptr);
+            CPBValueHelper.DeleteArray(_ptr);
         }
 
         [HandleProcessCorruptedStateExceptions]

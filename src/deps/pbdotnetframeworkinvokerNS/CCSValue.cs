@@ -21,12 +21,12 @@ namespace DotNetFrameworkInvokerNS
         #region ========Pure Static Method For Interop ==========
         public unsafe static ICSValue FromPBValue(DotNetNS.IPBValue* pValue)
         {
-            return Module1.cll(pValue);
+            return CPBValueHelper.ToCSValue(pValue);
         }
 
         public unsafe static DotNetNS.IPBValue* ToPBValue(ICSValue pCSValue)
         {
-            return Module1.clm(pCSValue);
+            return CPBValueHelper.ToPBValue(pCSValue);
         }
         #endregion ========Pure Static Method For Interop ==========
         #region ========implement ICSValue ==========

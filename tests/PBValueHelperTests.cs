@@ -5,11 +5,11 @@ using Xunit;
 
 namespace PBDotNetFrameworkInvoker.Tests
 {
-    public unsafe class Module1Tests
+    public unsafe class PBValueHelperTests
     {
         private static IPBValue* RoundTrip(int nType, Object objValue)
         {
-            return Module1.clm(Module1.cll(IPBValue.Create(nType, 1, objValue)));
+            return CPBValueHelper.ToPBValue(CPBValueHelper.ToCSValue(IPBValue.Create(nType, 1, objValue)));
         }
 
         [Fact]
@@ -36,7 +36,7 @@ namespace PBDotNetFrameworkInvoker.Tests
         [Fact]
         public void TwoDimensionalArrayKeepsRowsAndColumns()
         {
-            ICSValue csValue = Module1.cll(IPBValue.Create(DataTypeDef.DATATYPE_LONG, 0, new int[2, 3]));
+            ICSValue csValue = CPBValueHelper.ToCSValue(IPBValue.Create(DataTypeDef.DATATYPE_LONG, 0, new int[2, 3]));
 
             Assert.Equal(2u, csValue.GetArrayRows());
             Assert.Equal(3u, csValue.GetArrayCols());
@@ -52,12 +52,12 @@ namespace PBDotNetFrameworkInvoker.Tests
         [Fact]
         public void NullUnknownAndMissingValues()
         {
-            ICSValue csNull = Module1.cll(IPBValue.Create(DataTypeDef.DATATYPE_LONG, 1, null));
+            ICSValue csNull = CPBValueHelper.ToCSValue(IPBValue.Create(DataTypeDef.DATATYPE_LONG, 1, null));
 
             Assert.Equal(DotNetConst.RT_TRUE, csNull.IsNull());
             Assert.Equal(1, csNull.IsRef());
-            Assert.Null(Module1.cll(IPBValue.Create(DataTypeDef.DATATYPE_UNKNOWN, 0, 1)));
-            Assert.Null(Module1.cll(null));
+            Assert.Null(CPBValueHelper.ToCSValue(IPBValue.Create(DataTypeDef.DATATYPE_UNKNOWN, 0, 1)));
+            Assert.Null(CPBValueHelper.ToCSValue(null));
         }
     }
 }

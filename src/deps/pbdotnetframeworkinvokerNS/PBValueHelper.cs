@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 using DotNetNS;
 using DotNetFrameworkInvokerNS;
 
-public static class Module1
+public static class CPBValueHelper
 {
-    public static unsafe ICSValue cll(IPBValue* pValue)
+    public static unsafe ICSValue ToCSValue(IPBValue* pValue)
     {
         if (pValue == null)
         {
@@ -165,7 +165,7 @@ public static class Module1
         return csValue;
     }
 
-    public static unsafe IPBValue* clm(ICSValue pCSValue)
+    public static unsafe IPBValue* ToPBValue(ICSValue pCSValue)
     {
         return IPBValue.Create(pCSValue.GetPBType(), pCSValue.IsRef(), pCSValue.GetValue());
     }
