@@ -37,7 +37,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = nValue;
             if (m_objValue != null)
@@ -124,7 +124,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = unValue;
             if (m_objValue != null)
@@ -211,7 +211,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = lValue;
             if (m_objValue != null)
@@ -298,7 +298,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = ulValue;
             if (m_objValue != null)
@@ -385,7 +385,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = llValue;
             if (m_objValue != null)
@@ -472,7 +472,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = lValue;
             if (m_objValue != null)
@@ -559,7 +559,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = bValue;
             if (m_objValue != null)
@@ -646,7 +646,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = bValue;
             if (m_objValue != null)
@@ -733,7 +733,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = cValue;
             if (m_objValue != null)
@@ -820,7 +820,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = strValue;
             if (m_objValue != null)
@@ -907,7 +907,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = fValue;
             if (m_objValue != null)
@@ -994,7 +994,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = dValue;
             if (m_objValue != null)
@@ -1081,7 +1081,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = dValue;
             if (m_objValue != null)
@@ -1169,7 +1169,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = strDate;
             if (m_objValue != null)
@@ -1257,7 +1257,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = strTime;
             if (m_objValue != null)
@@ -1345,7 +1345,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
 
             m_objValue = strDateTime;
             if (m_objValue != null)
@@ -1872,7 +1872,7 @@ namespace DotNetFrameworkInvokerNS
             m_nArrayDimensional = 0;
             m_lRows = 0;
             m_lCols = 0;
-            m_bIsArray = 0;    
+            m_bIsArray = DotNetConst.RT_FALSE;    
         }
 
         private void ResetArray(int nDataType, int bIsRef, int nArrayDimensional, uint lRows, uint lCols)
