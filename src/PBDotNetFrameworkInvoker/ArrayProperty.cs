@@ -469,118 +469,118 @@ namespace DotNetFrameworkInvokerNS
 
         private ICSValue GetOneDimensionalArrayElement(object objArray, int iIndex)
         {
-            ICSValue cSValue;
+            ICSValue csValue;
             Type type = objArray.GetType();
-            cSValue = new CCSValue();
+            csValue = new CCSValue();
             if (type == typeof(Nullable<byte>[]))
             {
-                cSValue.SetValue(((byte?[])objArray)[iIndex]);
+                csValue.SetValue(((byte?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<char>[]))
             {
-                cSValue.SetValue(((char?[])objArray)[iIndex]);
+                csValue.SetValue(((char?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<short>[]))
             {
-                cSValue.SetValue(((short?[])objArray)[iIndex]);
+                csValue.SetValue(((short?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<ushort>[]))
             {
-                cSValue.SetValue(((ushort?[])objArray)[iIndex]);
+                csValue.SetValue(((ushort?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<int>[]))
             {
-                cSValue.SetValue(((int?[])objArray)[iIndex]);
+                csValue.SetValue(((int?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<uint>[]))
             {
-                cSValue.SetValue(((uint?[])objArray)[iIndex]);
+                csValue.SetValue(((uint?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<long>[]))
             {
-                cSValue.SetValue(((long?[])objArray)[iIndex]);
+                csValue.SetValue(((long?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<ulong>[]))
             {
-                cSValue.SetValue(((ulong?[])objArray)[iIndex]);
+                csValue.SetValue(((ulong?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<float>[]))
             {
-                cSValue.SetValue(((float?[])objArray)[iIndex]);
+                csValue.SetValue(((float?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<double>[]))
             {
-                cSValue.SetValue(((double?[])objArray)[iIndex]);
+                csValue.SetValue(((double?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<decimal>[]))
             {
-                cSValue.SetValue(((decimal?[])objArray)[iIndex]);
+                csValue.SetValue(((decimal?[])objArray)[iIndex]);
             }
             else if (type == typeof(string[]))
             {
-                cSValue.SetValue(((string[])objArray)[iIndex]);
+                csValue.SetValue(((string[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<bool>[]))
             {
-                cSValue.SetValue(((bool?[])objArray)[iIndex]);
+                csValue.SetValue(((bool?[])objArray)[iIndex]);
             }
             else if (type == typeof(Nullable<DateTime>[]))
             {
-                cSValue.SetValue(((DateTime?[])objArray)[iIndex]);
+                csValue.SetValue(((DateTime?[])objArray)[iIndex]);
             }
             else if (type == typeof(byte[]))
             {
-                cSValue.SetValue(((byte[])objArray)[iIndex]);
+                csValue.SetValue(((byte[])objArray)[iIndex]);
             }
             else if (type == typeof(char[]))
             {
-                cSValue.SetValue(((char[])objArray)[iIndex]);
+                csValue.SetValue(((char[])objArray)[iIndex]);
             }
             else if (type == typeof(short[]))
             {
-                cSValue.SetValue(((short[])objArray)[iIndex]);
+                csValue.SetValue(((short[])objArray)[iIndex]);
             }
             else if (type == typeof(ushort[]))
             {
-                cSValue.SetValue(((ushort[])objArray)[iIndex]);
+                csValue.SetValue(((ushort[])objArray)[iIndex]);
             }
             else if (type == typeof(int[]))
             {
-                cSValue.SetValue(((int[])objArray)[iIndex]);
+                csValue.SetValue(((int[])objArray)[iIndex]);
             }
             else if (type == typeof(uint[]))
             {
-                cSValue.SetValue(((uint[])objArray)[iIndex]);
+                csValue.SetValue(((uint[])objArray)[iIndex]);
             }
             else if (type == typeof(long[]))
             {
-                cSValue.SetValue(((long[])objArray)[iIndex]);
+                csValue.SetValue(((long[])objArray)[iIndex]);
             }
             else if (type == typeof(ulong[]))
             {
-                cSValue.SetValue(((ulong[])objArray)[iIndex]);
+                csValue.SetValue(((ulong[])objArray)[iIndex]);
             }
             else if (type == typeof(float[]))
             {
-                cSValue.SetValue(((float[])objArray)[iIndex]);
+                csValue.SetValue(((float[])objArray)[iIndex]);
             }
             else if (type == typeof(double[]))
             {
-                cSValue.SetValue(((double[])objArray)[iIndex]);
+                csValue.SetValue(((double[])objArray)[iIndex]);
             }
             else if (type == typeof(decimal[]))
             {
-                cSValue.SetValue(((decimal[])objArray)[iIndex]);
+                csValue.SetValue(((decimal[])objArray)[iIndex]);
             }
             else if (type == typeof(bool[]))
             {
-                cSValue.SetValue(((bool[])objArray)[iIndex]);
+                csValue.SetValue(((bool[])objArray)[iIndex]);
             }
             else if (type == typeof(DateTime[]))
             {
-                cSValue.SetValue(((DateTime[])objArray)[iIndex]);
+                csValue.SetValue(((DateTime[])objArray)[iIndex]);
             }
-            if (cSValue.IsNull() != 0)
+            if (csValue.IsNull() != 0)
             {
                 Type typElement = objArray.GetType();
                 if (typElement.HasElementType)
@@ -591,125 +591,125 @@ namespace DotNetFrameworkInvokerNS
                     }
                     while (typElement.HasElementType);
                 }
-                cSValue.SetCSType(typElement);
+                csValue.SetCSType(typElement);
             }
-            return cSValue;
+            return csValue;
         }
 
         private ICSValue GetTwoDimensionalArrayElement(object objArray, int iFirstIndex, int iSecondIndex)
         {
-            ICSValue cSValue;
+            ICSValue csValue;
             Type type = objArray.GetType();
-            cSValue = new CCSValue();
+            csValue = new CCSValue();
             if (type == typeof(Nullable<byte>[,]))
             {
-                cSValue.SetValue(((byte?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((byte?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<char>[,]))
             {
-                cSValue.SetValue(((char?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((char?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<short>[,]))
             {
-                cSValue.SetValue(((short?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((short?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<ushort>[,]))
             {
-                cSValue.SetValue(((ushort?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((ushort?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<int>[,]))
             {
-                cSValue.SetValue(((int?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((int?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<uint>[,]))
             {
-                cSValue.SetValue(((uint?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((uint?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<long>[,]))
             {
-                cSValue.SetValue(((long?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((long?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<ulong>[,]))
             {
-                cSValue.SetValue(((ulong?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((ulong?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<float>[,]))
             {
-                cSValue.SetValue(((float?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((float?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<double>[,]))
             {
-                cSValue.SetValue(((double?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((double?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<decimal>[,]))
             {
-                cSValue.SetValue(((decimal?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((decimal?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(string[,]))
             {
-                cSValue.SetValue(((string[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((string[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<bool>[,]))
             {
-                cSValue.SetValue(((bool?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((bool?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(Nullable<DateTime>[,]))
             {
-                cSValue.SetValue(((DateTime?[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((DateTime?[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(byte[,]))
             {
-                cSValue.SetValue(((byte[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((byte[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(char[,]))
             {
-                cSValue.SetValue(((char[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((char[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(short[,]))
             {
-                cSValue.SetValue(((short[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((short[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(ushort[,]))
             {
-                cSValue.SetValue(((ushort[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((ushort[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(int[,]))
             {
-                cSValue.SetValue(((int[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((int[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(uint[,]))
             {
-                cSValue.SetValue(((uint[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((uint[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(long[,]))
             {
-                cSValue.SetValue(((long[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((long[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(ulong[,]))
             {
-                cSValue.SetValue(((ulong[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((ulong[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(float[,]))
             {
-                cSValue.SetValue(((float[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((float[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(double[,]))
             {
-                cSValue.SetValue(((double[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((double[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(decimal[,]))
             {
-                cSValue.SetValue(((decimal[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((decimal[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(bool[,]))
             {
-                cSValue.SetValue(((bool[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((bool[,])objArray)[iFirstIndex, iSecondIndex]);
             }
             else if (type == typeof(DateTime[,]))
             {
-                cSValue.SetValue(((DateTime[,])objArray)[iFirstIndex, iSecondIndex]);
+                csValue.SetValue(((DateTime[,])objArray)[iFirstIndex, iSecondIndex]);
             }
-            if (cSValue.IsNull() != 0)
+            if (csValue.IsNull() != 0)
             {
                 Type typElement = objArray.GetType();
                 if (typElement.HasElementType)
@@ -720,9 +720,9 @@ namespace DotNetFrameworkInvokerNS
                     }
                     while (typElement.HasElementType);
                 }
-                cSValue.SetCSType(typElement);
+                csValue.SetCSType(typElement);
             }
-            return cSValue;
+            return csValue;
         }
 
         private PropertyInfo FindPropertyInfo(string strPropertyName)
